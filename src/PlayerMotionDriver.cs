@@ -177,8 +177,8 @@ public class PlayerMotionDriver : MonoBehaviour {
 		} else
 			elapsed = Time.time - startTime;
 
-		// Also stops when there is no path, because pts is null, although a null pts throws here.
-		if (currentIndex + 2 > pts.Count)
+		// Also stops when there is no path, because pts is null.
+		if (pts == null || currentIndex + 2 > pts.Count)
 			return;
 
 		// At most one segment is advanced per step, so a long frame that skips a short segment

@@ -32,8 +32,8 @@ public class ScoreCounter : MonoBehaviour {
 				scoreHistory[i] = scoreHistory[i - 1];
 			}
 			// Scales the ten finished seconds to points per minute; e.g. 5 points over those
-			// seconds gives 5*60/11 = 27 in integer math.
-			scoreRate = (scoreRate * 60) / scoreHistory.Length;
+			// seconds gives 5*60/10 = 30.
+			scoreRate = (scoreRate * 60) / (scoreHistory.Length - 1);
 			scoreHistory[0] = 0;
 			lastCount += 1.0f;
 

@@ -67,14 +67,14 @@ public class TargetLetterSpawner : MonoBehaviour {
 				string[] words = new string[] {"HELLO", "WORLD", "OCULUS", "RIFT", "UNITY", "RAPID", "PROTO",
 					"TYPING", "FOREST", "PLAIN", "ISLAND", "SWAMP", "MOUNTAIN" };
 
-				// Random.value can return 1.0, which would index one past the end of the list.
-				mesh.text = words [(int)(words.Length * Random.value)];
+				// Random.value can return 1.0; the remainder keeps the index inside the list.
+				mesh.text = words [(int)(words.Length * Random.value) % words.Length];
 				// Word targets are worth their points times the word length, e.g. 10 * 5 for a
 				// five letter word.
 				tb.point *= mesh.text.Length;
 			} else {
-				// Random.value of 1.0 would give the character after Z.
-				char c = (char)(Random.value * 26 + 'A');
+				// The remainder keeps a Random.value of 1.0 from giving the character after Z.
+				char c = (char)((int)(Random.value * 26) % 26 + 'A');
 				mesh.text = c.ToString ();
 
 				// W becomes a hard target: five hits and ten times the points.

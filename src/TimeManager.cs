@@ -44,7 +44,7 @@ public class TimeManager : MonoBehaviour {
 
 				// Carries the overshoot into the next second so the countdown text stays on whole
 				// seconds.
-				secondCounter = 1.0f - secondCounter;
+				secondCounter = 1.0f + secondCounter;
 			}
 		} else if (currentState == GameState.InProgress) {
 		} else if (currentState == GameState.Ending) {

@@ -9,12 +9,13 @@ public class VelocityDisplay : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
+		lastPosition = target.transform.position;
 	}
 
 	void FixedUpdate () {
 		if (measuring) {
 			// Measuring mode works out speed from the change in position between steps, not from
-			// the rigidbody; the first step counts from the origin.
+			// the rigidbody; the first step counts from where the target was at Start.
 			measuredVelocity = (target.transform.position - lastPosition) / Time.deltaTime;
 			lastPosition = target.transform.position;
 		} else {
