@@ -34,7 +34,6 @@ public class PlayerMotionDriver : MonoBehaviour {
 		if (pts == null || pts.Count < 2)
 			return;
 
-		int step = 0;
 		for (int i = 0; i < pts.Count - 1; i++) {
 			bool isBezier = false;
 			Vector3 controlPoint = Vector3.zero;
@@ -84,7 +83,6 @@ public class PlayerMotionDriver : MonoBehaviour {
 				distance += (lastPoint - p).magnitude;
 
 				lastPoint = p;
-				step++;
 			}
 
 			// Label shows length, arrival time and average speed; e.g. a 100 unit segment with
