@@ -138,7 +138,6 @@ public class TimeManager : MonoBehaviour {
 				}
 				GameObject.Find ("Player").GetComponent <LetterLauncher> ().enabled = false;
 
-				TextMesh mesh = GameObject.Find ("GetReadyText").GetComponent <TextMesh> ();
 				ScoreCounter scoreCounter = GameObject.Find ("ScoreText").GetComponent <ScoreCounter> ();
 				// The score is read at the moment the game ends.
 				showingMessage = "GAME OVER\n\nYOUR SCORE IS:\n" + scoreCounter.Score + "\n\nHIT [SPACE]\nTO CONTINUE";
