@@ -85,11 +85,11 @@ public class PlayerMotionDriver : MonoBehaviour {
 				lastPoint = p;
 			}
 
-			// Label shows length, arrival time and average speed; e.g. a 100 unit segment with
-			// deltaTime 10 shows v10.
+			// Label shows length, arrival time and average speed over the segment's time, a removed
+			// control point's included; e.g. a 100 unit segment taking 10 shows v10.
 			TextGizmo.Draw ((p0 + p2) / 2 + Vector3.up * 5.0f,
 			               string.Format ("d{0:F0} t{1:F0} v{2:F0}",
-				distance, pts[i + 1].getTotalTime (), distance / pts[i + 1].deltaTime));
+				distance, pts[i + 1].getTotalTime (), distance / (pts[i + 1].getTotalTime () - pts[i].getTotalTime ())));
 		}
 	}
 

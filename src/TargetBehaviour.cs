@@ -37,8 +37,9 @@ public class TargetBehaviour : MonoBehaviour {
 		if (isLockableTarget == false)
 			return;
 
-		// The mark is made only on entering range and removed on leaving range only if not locked.
-		if (isInRange == false && ranged == true) {
+		// The mark is made on entering range unless a locked target keeps its mark, and removed on
+		// leaving range only if not locked.
+		if (isInRange == false && isLocked == false && ranged == true) {
 			SetupLockMark ();
 		}
 		else if (isInRange == true && isLocked == false && ranged == false) {
